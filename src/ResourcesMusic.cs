@@ -99,6 +99,7 @@ public class ResourcesMusic : MonoBehaviour
             Option.totalTime.text = Option.CountTime(Option.second);
             Option.audio.Play();
             Option.image.texture = Resources.Load(Option.musicClass + Option.playNumber + "/" + "1") as Texture;
+            page = 1;
             Option.image.gameObject.SetActive(true);
         }
         else
