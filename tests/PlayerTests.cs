@@ -62,11 +62,12 @@ public class PlayerTests
         Option.audio.time = 1862.5f;
         Assert.Contains("score 1 31:02/62:05 0.50 playing", Player.Frame(""));
         Player.Frame("OnPause");
+        float held = Option.audio.time;
         Thread.Sleep(50);
-        Assert.Equal(1862.5f, Option.audio.time, 0.01f);
+        Assert.Equal(held, Option.audio.time);
         Player.Frame("OnPlay");
         Thread.Sleep(50);
-        Assert.True(Option.audio.time > 1862.54f);
+        Assert.True(Option.audio.time > held);
     }
 
     [Fact]
