@@ -31,7 +31,7 @@ public class ResourcesMusic : MonoBehaviour
     private int page = 1;
 
     private float time = 1f;
-    private bool temp = true;
+    private bool menuOpen = true;
 
     private Vector2 mouseDown;
     private Vector2 mouseUp;
@@ -253,10 +253,10 @@ public class ResourcesMusic : MonoBehaviour
                 }
                 else if (moveLength < 10 && mouseDown.y > 256)
                 {
-                    // temp starts true, so the first tap closes the menu; this flag is not synced
+                    // menuOpen starts true, so the first tap closes the menu; this flag is not synced
                     // with OnOpen or OnClose called elsewhere.
-                    temp = !temp;
-                    if (temp == true)
+                    menuOpen = !menuOpen;
+                    if (menuOpen)
                     {
                         OnOpen();
                     }
