@@ -79,7 +79,7 @@ public static class Player
         if (music.scrollView.activeSelf)
         {
             var pieces = music.layout.Cast<Transform>().Select(t => t.GetComponent<Option>());
-            screen += music.className.text + ": " + string.Join(", ", pieces.Select(o => o.numberText.text + " " + o.name.text.Trim())) + "\n";
+            screen += music.className.text + ": " + string.Join(", ", pieces.Select(o => o.numberText.text + " " + o.nameText.text.Trim())) + "\n";
         }
         if (Option.musicScore.activeSelf)
         {

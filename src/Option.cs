@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 public class Option : MonoBehaviour
 {
-    public Text name { get { return transform.Find("name").GetComponent<Text>(); } }
+    public Text nameText { get { return transform.Find("name").GetComponent<Text>(); } }
     public Text numberText { get { return transform.Find("number").GetComponent<Text>(); } }
     [System.NonSerialized]
     public static AudioSource audio;

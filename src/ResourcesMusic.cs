@@ -139,7 +139,7 @@ public class ResourcesMusic : MonoBehaviour
             // Stored with a trailing slash because the other path builders append the number
             // directly.
             Option.musicClass = musicClass + "/";
-            JsOption.name.text = Resources.Load(musicClass + "/" + number + "/" + "name").ToString();
+            JsOption.nameText.text = Resources.Load(musicClass + "/" + number + "/" + "name").ToString();
             JsOption.numberText.text = number.ToString();
             number++;
         }
