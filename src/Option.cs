@@ -46,11 +46,8 @@ public class Option : MonoBehaviour
     //计算时间
     public static string CountTime(int second)
     {
-        string result;
-
         // Minutes are not wrapped at 60, so 3725 seconds gives "62:05".
         int min = second / 60;
-        result = min + ":" + (second % 60).ToString().PadLeft(2, '0');
-        return result;
+        return min + ":" + (second % 60).ToString().PadLeft(2, '0');
     }
 }
