@@ -38,7 +38,7 @@ public class Option : MonoBehaviour
         totalTime.text = CountTime(second);
         audio.Play();
         // Every piece's score starts at page "1"; later pages are loaded by number.
-        image.texture = Resources.Load(musicClass + number + "/" + "1") as Texture;
+        image.texture = Resources.Load(musicClass + number + "/1") as Texture;
         playNumber = number;
         image.gameObject.SetActive(true);
     }

@@ -88,7 +88,7 @@ public class ResourcesMusic : MonoBehaviour
         Option.playNumber += i;
         // A piece exists only if its first score page loads; otherwise the step is undone so
         // playNumber stays on a valid piece.
-        if (Resources.Load(Option.musicClass + Option.playNumber + "/" + "1") != null)
+        if (Resources.Load(Option.musicClass + Option.playNumber + "/1") != null)
         {
             playButton.SetActive(false);
             pauseButton.SetActive(true);
@@ -98,7 +98,7 @@ public class ResourcesMusic : MonoBehaviour
             Option.second = (int)Option.audio.clip.length;
             Option.totalTime.text = Option.CountTime(Option.second);
             Option.audio.Play();
-            Option.image.texture = Resources.Load(Option.musicClass + Option.playNumber + "/" + "1") as Texture;
+            Option.image.texture = Resources.Load(Option.musicClass + Option.playNumber + "/1") as Texture;
             page = 1;
             Option.image.gameObject.SetActive(true);
         }
@@ -131,7 +131,7 @@ public class ResourcesMusic : MonoBehaviour
         int number = 1;
         // Pieces are numbered from 1 with no gaps; the first missing "name" resource ends the
         // list.
-        while (Resources.Load(musicClass + "/" + number + "/" + "name") != null)
+        while (Resources.Load(musicClass + "/" + number + "/name") != null)
         {
             GameObject option = Instantiate(button, layout) as GameObject;
             Option JsOption = option.GetComponent<Option>();
@@ -139,7 +139,7 @@ public class ResourcesMusic : MonoBehaviour
             // Stored with a trailing slash because the other path builders append the number
             // directly.
             Option.musicClass = musicClass + "/";
-            JsOption.nameText.text = Resources.Load(musicClass + "/" + number + "/" + "name").ToString();
+            JsOption.nameText.text = Resources.Load(musicClass + "/" + number + "/name").ToString();
             JsOption.numberText.text = number.ToString();
             number++;
         }
