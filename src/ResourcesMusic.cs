@@ -133,7 +133,7 @@ public class ResourcesMusic : MonoBehaviour
         // list.
         while (Resources.Load(musicClass + "/" + number + "/name") != null)
         {
-            GameObject option = Instantiate(button, layout) as GameObject;
+            GameObject option = Instantiate(button, layout);
             Option JsOption = option.GetComponent<Option>();
             JsOption.number = number;
             // Stored with a trailing slash because the other path builders append the number

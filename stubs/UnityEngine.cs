@@ -15,9 +15,9 @@ public class Object
 {
     public string name;
 
-    public static Object Instantiate(Object original, Transform parent)
+    public static T Instantiate<T>(T original, Transform parent) where T : Object
     {
-        return ((GameObject)original).Copy(parent);
+        return (T)(Object)(original as GameObject).Copy(parent);
     }
 
     public static void Destroy(Object obj)
